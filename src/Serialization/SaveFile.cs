@@ -550,6 +550,14 @@ namespace LongStory.Serialization
             return _bookmark != null || FileIO.Exists(FileIO.PersistentDataPath + GetBookmarkFilename());
         }
 
+        /// <summary>
+        /// Records the current episode as completed, under the key IsEpisodePlayable looks for.
+        /// </summary>
+        public static void LogCurrentEpisodeCompleted()
+        {
+            variables[Episodes.GetKeyForCompleteEpisode(Episodes.GetNumberForEpisode(CurrentEpisode))] = "true";
+        }
+
         public static bool IsEpisodePlayable(int in_selectedEpisode)
         {
             // An episode opens when it is always available, or when the previous episode has a

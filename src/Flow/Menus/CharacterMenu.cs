@@ -137,7 +137,7 @@ namespace LongStory.Flow.Menus
                     .Replace
                     (
                         "<herhimthem/>",
-                        PronounUtils.ReplaceHerHimThem(NewCharacterDetails.pronoun, capitalize:false)
+                        PronounUtils.ReplaceHerHimThem(NewCharacterDetails.pronoun, in_capitalize:false)
                     );
         }
 
