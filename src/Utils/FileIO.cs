@@ -30,6 +30,7 @@ namespace LongStory.Utils
 
         public static void Initialize()
         {
+            PlatformInitialize();
         }
 
         public static bool Exists(string in_path)
@@ -112,6 +113,14 @@ namespace LongStory.Utils
             {
                 out_error = true;
             }
+        }
+
+        /// <summary>
+        /// Makes the persistent data folder, if it is not there yet.
+        /// </summary>
+        private static void PlatformInitialize()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
         }
 
         private static void PlatformPersistentDataPath(ref string out_dataPath)

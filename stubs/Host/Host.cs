@@ -207,7 +207,7 @@ namespace UnityHost
                         case ScrollRect scroll:
                             lines.Add(go.name + ": scrolled to " + scroll.verticalNormalizedPosition.ToString("0.00"));
                             break;
-                        case AudioSource audio when audio.isPlaying:
+                        case AudioSource audio when audio.isPlaying && audio.volume > 0:
                             lines.Add("~ " + go.name + ": " + audio.clip.name + " at volume " + audio.volume.ToString("0.0"));
                             break;
                     }

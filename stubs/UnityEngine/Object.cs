@@ -121,13 +121,14 @@ namespace UnityEngine
             return default;
         }
 
+        /// <summary>This object, then its children that are active themselves, depth first.</summary>
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T found = GetComponent<T>();
             if (found != null)
                 return found;
             foreach (Transform child in transform.children)
-                if (includeInactive || child.gameObject.activeInHierarchy)
+                if (includeInactive || child.owner.activeSelf)
                 {
                     found = child.gameObject.GetComponentInChildren<T>(includeInactive);
                     if (found != null)
@@ -160,8 +161,8 @@ namespace UnityEngine
                 if (component is T match && !component.destroyed)
                     found.Add(match);
             foreach (Transform child in transform.children)
-                if (includeInactive || child.gameObject.activeInHierarchy)
-                    child.gameObject.Collect(found, includeInactive);
+                if (includeInactive || child.owner.activeSelf)
+                    child.owner.Collect(found, includeInactive);
         }
 
         public static GameObject Find(string name)

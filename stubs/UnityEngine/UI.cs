@@ -106,7 +106,7 @@ namespace UnityEngine.UI
                     return;
                 m_IsOn = value;
                 if (value && group != null)
-                    foreach (Toggle other in Engine.components.ToArray())
+                    foreach (Component other in Engine.components.ToArray())
                         if (other is Toggle toggle && toggle != this && toggle.group == group && toggle.m_IsOn)
                         {
                             toggle.m_IsOn = false;
