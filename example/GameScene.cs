@@ -1,5 +1,4 @@
 using LongStory.App;
-using LongStory.Demo;
 using LongStory.Flow.Menus;
 using LongStory.Gamepad;
 using LongStory.Interpreter;
@@ -14,10 +13,6 @@ namespace Example
 {
     static class GameScene
     {
-        /// <summary>Host side: minutes of the demo, started the first time the Game scene runs; none when null.</summary>
-        public static int? demoMinutes;
-        static bool _demoStarted;
-
         public static void Build()
         {
             GameObject canvas = Canvas();
@@ -110,9 +105,6 @@ namespace Example
             assign.variableValue = tool.variableDebugEditorNewValue.textComponent;
             Button("Assign", tool.variableDebugEditor, "Assign", assign.AssignGivenValue);
             Button("CloseEditor", tool.variableDebugEditor, "Close", assign.CloseEditor);
-
-            if (demoMinutes.HasValue)
-                Node("Demo").AddComponent<DemoStart>();
         }
 
         static DialogueDisplay Display(string name, GameObject parent)
@@ -145,17 +137,5 @@ namespace Example
 
         static void Trigger(Button button, string action) =>
             button.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = action;
-
-        /// <summary>Host side: starts the demo timer once, after the game menu has subscribed to its end.</summary>
-        class DemoStart : MonoBehaviour
-        {
-            void Start()
-            {
-                if (_demoStarted)
-                    return;
-                _demoStarted = true;
-                DemoTimer.StartDemoTimer(demoMinutes.Value);
-            }
-        }
     }
 }

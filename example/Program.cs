@@ -48,7 +48,7 @@ namespace Example
             string first = Setup(data, platform);
             AGPermissions.answer = answer;
             ChartboostSDK.Chartboost.networkReachable = ads;
-            GameScene.demoMinutes = demo;
+            Scenes.demoMinutes = demo;
             Console.WriteLine("Commands: " + HostConsole.COMMANDS);
             new HostConsole().Run(first, Console.In, Console.Out);
             return 0;
@@ -72,9 +72,13 @@ namespace Example
         {
             Host.Reset(ProjectFolder(), Path.GetFullPath(dataFolder), platform, log);
             Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.Create);
-            GameScene.demoMinutes = null;
+            Scenes.demoMinutes = null;
             Configuration.Make();
             Prefabs.Add();
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoUnlocked"] = ("LongStory Episode 2", "$2.99");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterThreeUnlocked"] = ("LongStory Episode 3", "$2.99");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoDiscountedUnlocked"] = ("LongStory Episode 2 at half price", "$1.49");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["bundleUnlocked"] = ("LongStory All Episodes", "$4.99");
             Host.AddScene(LongStory.Constants.Scenes.LAUNCH, Scenes.Launch);
             Host.AddScene(Scenes.ANDROID_PERMISSIONS, Scenes.AndroidPermissions);
             Host.AddScene(LongStory.Constants.Scenes.INTRO_DIALOGUE, Scenes.IntroDialogue);

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using InControl;
 using LongStory.Ads;
 using LongStory.App;
 using LongStory.Audio;
 using LongStory.Constants;
+using LongStory.Demo;
 using LongStory.Flow;
 using LongStory.Flow.Menus;
 using LongStory.Gamepad;
@@ -16,6 +18,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Example.Ui;
+using static UnityEngine.Object;
 
 namespace Example
 {
@@ -57,17 +60,46 @@ namespace Example
             window.resolutionFor16By9 = new Vector2(1280, 720);
             window.resolutionFor4By3 = new Vector2(1024, 768);
 
+            DontDestroyOnLoad(Node("Screenshot Key").AddComponent<ScreenshotKey>());
+            if (demoMinutes.HasValue)
+                Node("Demo").AddComponent<DemoStart>();
             Node("First Run").AddComponent<FirstRunHandler>();
         }
 
+        /// <summary>Host side: minutes of the demo, started when the game launches; none when null.</summary>
+        public static int? demoMinutes;
+
+        /// <summary>Host side: a demo build starts its timer once the application manager is up.</summary>
+        class DemoStart : MonoBehaviour
+        {
+            void Start() => DemoTimer.StartDemoTimer(demoMinutes.Value);
+        }
+
+        /// <summary>Host side: F12 takes a screenshot through the public call, in every scene.</summary>
+        class ScreenshotKey : MonoBehaviour
+        {
+            void Update()
+            {
+                if (Input.GetKeyDown(KeyCode.F12))
+                    ScreenShotUtility.CaptureScreenAndSaveToDesktop();
+            }
+        }
+
+        /// <summary>Runs before Launch, so nothing here is localized.</summary>
         public static void AndroidPermissions()
         {
             GameObject canvas = Canvas();
             var requester = canvas.AddComponent<AndroidPermissionsRequester>();
-            requester.promptButton = Button("Allow", canvas, "Allow saving your game", requester.AskForWritePermission).gameObject;
-            requester.deniedText = Text("Denied", canvas, "Without storage the game can't save. Allow it in the settings.", true).gameObject;
-            requester.quitButton = Button("Quit", canvas, "Quit", requester.QuitApplication).gameObject;
-            requester.settingsButton = Button("Settings", canvas, "Settings", requester.OpenApplicationSettings).gameObject;
+            GameObject Plain(string name, string label, UnityEngine.Events.UnityAction onClick)
+            {
+                Button button = Button(name, canvas, null, onClick);
+                Text(name + " Label", button.gameObject, label);
+                return button.gameObject;
+            }
+            requester.promptButton = Plain("Allow", "Allow saving your game", requester.AskForWritePermission);
+            requester.deniedText = Text("Denied", canvas, "Without storage the game can't save. Allow it in the settings.").gameObject;
+            requester.quitButton = Plain("Quit", "Quit", requester.QuitApplication);
+            requester.settingsButton = Plain("Settings", "Settings", requester.OpenApplicationSettings);
         }
 
         public static void IntroDialogue()
@@ -93,6 +125,12 @@ namespace Example
             var looks = Add<ToggleGroup>("Looks", canvas);
             menu.lookFemmeToggle = Toggle("Femme", looks.gameObject, "Femme", looks, menu.SelectFemme);
             Toggle("Masc", looks.gameObject, "Masc", looks, menu.SelectMasc);
+            foreach (ToggleGroup group in new[] { pronouns, looks })
+            {
+                group.gameObject.AddComponent<SelectableToggleGroupPassthrough>();
+                foreach (Toggle toggle in group.GetComponentsInChildren<Toggle>())
+                    toggle.gameObject.AddComponent<ToggleOnSelect>();
+            }
             menu.previewText = Text("Preview", canvas, string.Empty);
             menu.previewDialogueText = "Jordan: Have you met the new kid? Everyone likes <herhimthem/>.";
             Button("Back", canvas, "Back", menu.GoBack);
@@ -216,6 +254,9 @@ namespace Example
             foreach (Button button in canvas.GetComponentsInChildren<Button>(true))
             {
                 button.gameObject.AddComponent<PlaySFXOnClick>().sfx = click;
+                var highlight = button.gameObject.AddComponent<ShowImageIfSelected>();
+                highlight.Highlight = Add<Image>(button.name + " Highlight", button.gameObject);
+                highlight.Highlight.enabled = false;
                 if (button.name == "Continue")
                     button.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = "AdvanceStory";
             }
@@ -294,6 +335,9 @@ namespace Example
             };
             specials.AddComponent<SelectDefaultEpisodeMenuItem>().defaultEpisodeButton = picker.episodeButtons[2];
             menu.episodeMenu = picker;
+            GameObject cursor = Node("Glow Cursor", canvas);
+            foreach (Button button in new[] { episodesTab, specialsTab }.Concat(picker.episodeButtons))
+                button.gameObject.AddComponent<MoveObjectToThisPositionOnSelect>().objectToMove = cursor;
 
             menu.previewDescription = Text("Preview", canvas, string.Empty);
             menu.previewBackground = Image("Preview Image", canvas);

@@ -119,12 +119,12 @@ namespace LongStory.App
 			ResetSpeaker();
 			HideDialogue();
 
-			//load the storyfile
-			LoadStoryFile();
-
-			//now start the story (since loading storyfiles is a post-app-load 
-			//	command - see SettingsPanel.cs)
-			AdvanceStory();
+			//load the storyfile, then start the story (since loading storyfiles is a 
+			//	post-app-load command - see SettingsPanel.cs)
+			if(LoadStoryFile())
+			{
+				AdvanceStory();
+			}
 		}
 
 		void InitScene()
@@ -296,7 +296,11 @@ namespace LongStory.App
 			SharedUI.HideSpeaker(this);
 		}
 		
-		void LoadStoryFile()
+		///<summary>
+		///False when the story file could not be loaded. A file that fails to load goes the
+		///	way of an empty GoTo target: the fallback, else the bookmark, else the error.
+		///</summary>
+		bool LoadStoryFile()
 		{
 			if(debug)
 			{
@@ -312,14 +316,19 @@ namespace LongStory.App
 			if(!string.IsNullOrEmpty(SaveFile.BaseURL) && 
 				!string.IsNullOrEmpty(SaveFile.Filename))
 			{
-				_parser.LoadFile(__location);
+				if(_parser.LoadFile(__location))
+				{
+					_parser.GoToNode(SaveFile.PositionInFile);
+					return true;
+				}
 
-				_parser.GoToNode(SaveFile.PositionInFile);
+				GoTo(string.Empty);
 			}
 			else
 			{
 				SharedUI.DisplayError(ApplicationManager.instance.errorHandling.failedLoadingStoryFileMessage);
 			}
+			return false;
 		}
 
 		///<summary>
@@ -428,8 +437,10 @@ namespace LongStory.App
 					// A new file always starts from position "0".
 					SaveFile.PositionInFile = "0";
 
-					LoadStoryFile();
-					AdvanceStory();
+					if(LoadStoryFile())
+					{
+						AdvanceStory();
+					}
 				}
 			}
 

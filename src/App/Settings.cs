@@ -298,8 +298,7 @@ namespace LongStory.App
 			{
 				_language                           = "en";
 				_savedDataVersion                   = ApplicationManager.instance.saveSystem.gameDataVersion;
-				// Save may skip writing, because the fields above were set directly and leave the
-				// dirty flag as it was.
+				_dirty                              = true;
 				Save();
 			}
 		}

@@ -49,22 +49,26 @@ namespace LongStory.Interpreter {
 		/// Loads the specified XML episode script into memory so individual nodes can be traversed.
 		/// </summary>
 		/// <param name="in_url">Resource URL to load.</param>
-		public void LoadFile(string in_url) {
+		/// <returns>False when the script is missing or is not XML; the loaded script then stays.</returns>
+		public bool LoadFile(string in_url) {
 			Debug.Log("[XMLStoryParser] Loading xml file: " + in_url);
 			
-			// Resources.Load returns null for a missing asset, so an unknown path fails at
-			// file.text below rather than reaching the XML error handler.
 			TextAsset file = Resources.Load<TextAsset>(in_url);
+			if (null == file) {
+				Debug.LogWarning("[XMLStoryParser] No story script at " + in_url);
+				return false;
+			}
 			
 			Debug.Log("[XMLStoryParser] Loading xml text: " + file.text);
-			_xml = new XmlDocument();
-			// A parse failure is reported but not rethrown, so _xml stays an empty document with
-			// no root and the node lookups will then fail on it.
+			XmlDocument xml = new XmlDocument();
 			try {
-				_xml.LoadXml(file.text);
+				xml.LoadXml(file.text);
 			} catch {
 				SharedUI.DisplayError("Could not interpret the script " + in_url + " as XML.");
+				return false;
 			}
+			_xml = xml;
+			return true;
 		}
 
 		// PUBLIC METHODS ////////////////////////////////////////////////////

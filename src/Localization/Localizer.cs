@@ -139,7 +139,7 @@ namespace LongStory.Localization {
 			return new Dictionary<string, string>(TRANSLATIONS);
 		}
 
-		private static string GetTranslationIDFromEnglishText(string in_englishText) {
+		internal static string GetTranslationIDFromEnglishText(string in_englishText) {
 			// Normalizes to a lookup key, e.g. "[Hello], <b>World</b>!" becomes "hello,world!";
 			// key creation and lookup both use this, so they must stay identical.
 			return SharedUtils.RemoveAllWhitespace(SharedUtils.Remove(
@@ -148,7 +148,19 @@ namespace LongStory.Localization {
 				).ToLowerInvariant().Replace("&amp;", "&").Replace("&gt;", ">").Replace("&lt;", "<").Replace("&quot;", "\"");
 		}
 
+		/// <summary>
+		/// Writes the loaded translation table back as a translation file, one string per key, so
+		/// duplicate keys are dropped. It goes to the persistent data folder.
+		/// </summary>
 		public static void OptimizeFile() {
+			XmlDocument doc = new XmlDocument();
+			doc.AppendChild(XmlUtils.CreateNode(doc, "strings"));
+			foreach (KeyValuePair<string, string> translation in TRANSLATIONS) {
+				XmlElement entry = (XmlElement)doc.DocumentElement.AppendChild(XmlUtils.CreateNode(doc, "string"));
+				entry.SetAttribute("id", translation.Key);
+				entry.InnerXml = translation.Value;
+			}
+			FileIO.SaveXml(doc, FileIO.PersistentDataPath + _currentTargetLanguageCode + "_translation.xml");
 		}
 	}
 }

@@ -21,12 +21,12 @@ namespace LongStory.Serialization
         public static bool suppressSaveDuringLoad;
 
         /// <summary>
-        /// These read ApplicationManager.instance at type initialization, so the first touch of
-        /// SaveFile needs that instance to exist.
+        /// These read ApplicationManager.instance at type initialization; a touch before it exists
+        /// (quitting from the permission scene) leaves them empty.
         /// </summary>
-        private static string _playerName = ApplicationManager.instance.characters.defaultName;
-        private static string _pronoun = ApplicationManager.instance.characters.defaultPronoun;
-        private static string _genderPresentation = ApplicationManager.instance.characters.defaultPresentation;
+        private static string _playerName = ApplicationManager.instance?.characters.defaultName;
+        private static string _pronoun = ApplicationManager.instance?.characters.defaultPronoun;
+        private static string _genderPresentation = ApplicationManager.instance?.characters.defaultPresentation;
         private static string _currentEpisode = string.Empty;
 
         public static Dictionary<string, string> variables = new Dictionary<string, string>();

@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.IO;
 using LongStory.App;
+using LongStory.Constants;
 using UnityEngine;
 
 namespace LongStory.Testing
@@ -22,7 +23,7 @@ namespace LongStory.Testing
             }
 
             // Loading every story script at once would generate lag spikes, so the script URLs are stored as a list.
-            string url = Application.dataPath + "/Resources/story scripts/EpisodeScriptVariables";
+            string url = Application.dataPath + "/Resources/" + GeneratedFiles.DYNAMIC_SCRIPTS_FILENAME + GeneratedFiles.TEXT_EXTENSION;
             string[] filenames = File.ReadAllLines(url);
 
             foreach(var filename in filenames)
@@ -35,7 +36,7 @@ namespace LongStory.Testing
 
                 // Every listed entry other than a spacer must load as a TextAsset, or scriptFile
                 // is null here.
-                File.WriteAllText(parentDirectory + filename + ".xml", scriptFile.text);
+                File.WriteAllText(parentDirectory + filename.Replace("story scripts/", string.Empty) + ".xml", scriptFile.text);
             }
         }
     }

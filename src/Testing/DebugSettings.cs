@@ -1,4 +1,5 @@
 using LongStory.App;
+using LongStory.Utils;
 using UnityEngine;
 
 namespace LongStory.Testing
@@ -46,8 +47,18 @@ namespace LongStory.Testing
             LoadStoryFileFromStartPosition = !LoadStoryFileFromStartPosition;
         }
 
+        /// <summary>
+        /// Shown on the debug tool's status text while a game is loaded, logged otherwise.
+        /// </summary>
         public static void DebugMessage(string in_message)
         {
+            if (_game == null)
+                _game = Object.FindObjectOfType<GameController>();
+
+            if (_game != null)
+                SharedUI.DisplayDebugStatus(in_message, _game.debugTool.variableDebugDisplay);
+            else
+                Debug.Log(in_message);
         }
 
         #endregion

@@ -79,7 +79,12 @@ namespace LongStory.Testing {
             Settings.ToggleSkipConversations();
         }
 
+        /// <summary>
+        /// While the tool is active, story input is blocked and the overlay shows.
+        /// </summary>
         public void ToggleDebugToolActive() {
+            DebugSettings.debugToolActive = !DebugSettings.debugToolActive;
+            debugOverlayPanel.SetActive(DebugSettings.debugToolActive);
         }
         
         /// <summary>

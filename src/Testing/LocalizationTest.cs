@@ -5,6 +5,7 @@ using System.Xml;
 
 using UnityEngine;
 
+using LongStory.App;
 using LongStory.Localization;
 using LongStory.Utils;
 
@@ -14,12 +15,12 @@ namespace LongStory.Testing {
     public class LocalizationTest : MonoBehaviour {
         
         /// <summary>
-        /// Index 0 is the synthetic UI test file and 1 to 7 are episode folders, so each pass
-        /// writes one file, episode0 to episode7.
+        /// Index 0 is the synthetic UI test file and the others are the configured episodes'
+        /// folders, so each pass writes one file, episode0 to the last episode.
         /// </summary>
         public void TestLocalization() {
             Localizer.SetUp("zh"); // the story is written in English; this language produces the highest number of Localizer test failures currently
-            for (int i = 0; i < 8; ++i) {
+            for (int i = 0; i <= ApplicationManager.instance.episodes.lastEpisodeNumber; ++i) {
                 var failures = FindTranslationErrors(i);
 
                 var doc = new XmlDocument();
@@ -39,7 +40,7 @@ namespace LongStory.Testing {
             var unusedTranslations = Localizer.GetTranslations();
 
             // ... the tests only remove defined, working translations from the unusedTranslations list, leaving the list of broken/unused translations
-            for (int i = 0; i < 8; ++i) {
+            for (int i = 0; i <= ApplicationManager.instance.episodes.lastEpisodeNumber; ++i) {
                 FindUnusedOrBrokenTranslations(i, ref unusedTranslations);
             }
 
@@ -61,7 +62,7 @@ namespace LongStory.Testing {
         /// </summary>
         public void ExportFlaggedLines() {
             Localizer.SetUp("zh"); // The story is stored in English, so system language doesn't matter for the episode content
-            for (int ii = 1; ii < 8; ++ii) {
+            for (int ii = 1; ii <= ApplicationManager.instance.episodes.lastEpisodeNumber; ++ii) {
                 Debug.Log($"Exporting episode {ii}.");
 
                 var resourcesPath = $"story scripts/episode{ii}/";
@@ -108,7 +109,7 @@ namespace LongStory.Testing {
 
         public void ExportPairedLines() {
             Localizer.SetUp("zh"); // The story is stored in English, so system language doesn't matter for the episode content
-            for (int ii = 1; ii < 8; ++ii) {
+            for (int ii = 1; ii <= ApplicationManager.instance.episodes.lastEpisodeNumber; ++ii) {
                 Debug.Log($"Exporting episode {ii}.");
 
                 var resourcesPath = $"story scripts/episode{ii}/";
@@ -148,7 +149,7 @@ namespace LongStory.Testing {
             // The first tag type seen wins; a text used as both name and nickname is listed once,
             // as NAME if any file seen first had it as a name.
             var nameTags = new Dictionary<string, string>(); // key: name tag, value: type of tag (name/nickname)
-            for (int i = 1; i < 8; ++i) {
+            for (int i = 1; i <= ApplicationManager.instance.episodes.lastEpisodeNumber; ++i) {
                 FindNameTags(i, ref nameTags);
             }
 
@@ -199,9 +200,8 @@ namespace LongStory.Testing {
                     foreach (XmlElement line in lines) {
                         string result = Localizer.GetString(line.InnerXml);
                         if (result.StartsWith("COULD NOT TRANSLATE [") == false) {
-                            // Lookup uses InnerXml but removal uses InnerText, so lines containing
-                            // markup may stay listed even when they translate.
-                            ref_translations.Remove(line.InnerText);
+                            // The table is keyed by the normalized text, so the line is removed by its key.
+                            ref_translations.Remove(Localizer.GetTranslationIDFromEnglishText(line.InnerXml));
                         }
                     }
                 }

@@ -26,11 +26,7 @@ namespace LongStory.Testing {
             foreach (var file in chapterDirectoryFiles) {
                 if (file.Contains(".meta")) continue;
 
-                var fileWithoutExtension = SharedUtils.Remove(file, ".xml");
-                // Same Windows-separator assumption as the other extractors: index 1 exists only
-                // if the path contains the folder plus a backslash.
-                var fileAsArray = fileWithoutExtension.Split(new[] {fileToSearch + "\\"}, System.StringSplitOptions.None);
-                var fileBaseName = fileAsArray[1]; // path is [..Resources\story scripts\episode1\xxx_yyy_ddd], name will be [xxx_yyy_ddd]
+                var fileBaseName = Path.GetFileNameWithoutExtension(file);
 
                 output += $"FILE: {fileBaseName}\n";
 

@@ -28,9 +28,7 @@ namespace LongStory.Testing {
             foreach (var file in chapterDirectoryFiles) {
                 if (file.Contains(".meta")) continue;
 
-                var fileWithoutExtension = SharedUtils.Remove(file, ".xml");
-                var fileAsArray = fileWithoutExtension.Split(new[] {episodeToSearch + "\\"}, System.StringSplitOptions.None);
-                var fileBaseName = fileAsArray[1]; // path is [..Resources\story scripts\episode1\xxx_yyy_ddd], name will be [xxx_yyy_ddd]
+                var fileBaseName = Path.GetFileNameWithoutExtension(file);
 
                 Debug.Log($"Parsing file: {fileBaseName}");
 

@@ -34,6 +34,7 @@ namespace LongStory.UI
         #region initialization
         private void Start()
         {
+            SetWindowSize();
         }
         #endregion
 

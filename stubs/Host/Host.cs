@@ -204,6 +204,9 @@ namespace UnityHost
                         case RawImage image when image.texture != null && image.color.a > 0:
                             lines.Add("<" + go.name + ": " + image.texture.name + ">");
                             break;
+                        case Image _ when go.GetComponent<Selectable>() == null:
+                            lines.Add("<" + go.name + ">");
+                            break;
                         case ScrollRect scroll:
                             lines.Add(go.name + ": scrolled to " + scroll.verticalNormalizedPosition.ToString("0.00"));
                             break;

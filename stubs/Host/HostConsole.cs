@@ -21,12 +21,18 @@ namespace UnityHost
         /// <summary>Runs the first scene for a second and prints it, then a command a line.</summary>
         public void Run(string firstScene, TextReader input, TextWriter output)
         {
-            Host.Start(firstScene);
-            output.Write(Settle(1));
+            output.Write(Start(firstScene));
             string line;
             while (!Host.HasQuit && (line = input.ReadLine()) != null)
                 output.Write(Execute(line));
             UnityEngine.Debug.writer.WriteLine("[host] " + Host.Errors + " errors logged, " + Host.Exceptions + " of them exceptions");
+        }
+
+        /// <summary>Loads the first scene, runs it for a second and returns the screen.</summary>
+        public string Start(string firstScene)
+        {
+            Host.Start(firstScene);
+            return Settle(1);
         }
 
         /// <summary>Carries out one command and returns what it changed on the screen.</summary>

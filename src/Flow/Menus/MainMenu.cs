@@ -106,7 +106,7 @@ namespace LongStory.Flow.Menus
             SaveFile.BaseURL = "debug";
             SaveFile.Filename = "dx_main";
             AudioManager.instance.SilenceAudio();
-            GoToGame();
+            base.GoToGame();
         }
 
         #endregion

@@ -22,6 +22,7 @@ namespace LongStory.Interpreter.Tags {
 			GameController game = FindObjectOfType<GameController>();
 
 			SaveFile.variables[scriptVariable.name] = scriptVariable.newValue;
+			UpdateDebugTool(scriptVariable, game);
 			game.AdvanceStory();
 		}
 
