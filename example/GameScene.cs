@@ -16,30 +16,14 @@ namespace Example
         public static void Build()
         {
             GameObject canvas = Canvas();
-            GameObject story = Node("Story", canvas);
-            var game = story.AddComponent<GameController>();
-            story.AddComponent<XMLStoryParser>();
-            game.allowClickToAdvance = true;
-            game.promptDestination = 150;
-            game.activeDisplayExtraY = 60;
-            game.promptFontSizeStandard = 30;
-            game.promptFontSizeForMoreThanThreeChoiceOptions = 24;
-            game.secondsToTransitionPrompt = 0.3f;
-
-            game.background = Image("Background", canvas);
-            game.backgroundFader = Image("Background Fader", canvas);
-            game.backgroundCharacterHolder = Node("Background Character Holder", canvas);
-            game.speakerBackground = Image("Speaker Background", canvas);
-            game.speaker = Image("Speaker", canvas);
-            game.speakerNameBackground = Image("Speaker Name Background", canvas);
-            game.speakerName = Text("Speaker Name", canvas, string.Empty);
-            game.playerDisplay = Display("Player", canvas);
-            game.otherDisplay = Display("Other", canvas);
-            game.thoughtDisplay = Display("Thought", canvas);
-
+            RawImage background = Image("Background", canvas), backgroundFader = Image("Background Fader", canvas);
+            GameObject characterHolder = Node("Background Character Holder", canvas);
+            RawImage speakerBackground = Image("Speaker Background", canvas), speaker = Image("Speaker", canvas);
+            RawImage speakerNameBackground = Image("Speaker Name Background", canvas);
+            Text speakerName = Text("Speaker Name", canvas, string.Empty);
+            DialogueDisplay player = Display("Player", canvas), other = Display("Other", canvas), thought = Display("Thought", canvas);
             Button advance = Button("Advance", canvas, null);
-            game.firstSelected = advance;
-            game.userChoice = Choices(Node("Choices", canvas).AddComponent<UserChoiceDisplay>(), "Choice");
+            UserChoiceDisplay choices = Choices(Node("Choices", canvas).AddComponent<UserChoiceDisplay>(), "Choice");
 
             GameObject phoneObject = Node("Phone", canvas);
             var phone = phoneObject.AddComponent<PhoneDisplay>();
@@ -57,6 +41,28 @@ namespace Example
             var select = phone.userChoice.selectButton.gameObject.AddComponent<UserChoiceSelectButton>();
             select.userChoiceDisplay = phone.userChoice;
             select.phoneDisplay = phone;
+
+            // Added after the displays, so that their Start runs before the story's first tag.
+            var game = Node("Story", canvas).AddComponent<GameController>();
+            game.gameObject.AddComponent<XMLStoryParser>();
+            game.allowClickToAdvance = true;
+            game.promptDestination = 150;
+            game.activeDisplayExtraY = 60;
+            game.promptFontSizeStandard = 30;
+            game.promptFontSizeForMoreThanThreeChoiceOptions = 24;
+            game.secondsToTransitionPrompt = 0.3f;
+            game.background = background;
+            game.backgroundFader = backgroundFader;
+            game.backgroundCharacterHolder = characterHolder;
+            game.speakerBackground = speakerBackground;
+            game.speaker = speaker;
+            game.speakerNameBackground = speakerNameBackground;
+            game.speakerName = speakerName;
+            game.playerDisplay = player;
+            game.otherDisplay = other;
+            game.thoughtDisplay = thought;
+            game.firstSelected = advance;
+            game.userChoice = choices;
             game.phoneDisplay = phone;
 
             var advancer = advance.gameObject.AddComponent<AdvanceGameWithButton>();

@@ -40,9 +40,9 @@ namespace Tests
         }
 
         /// <summary>A new game with the default character in the first slot, one second into episode 1.</summary>
-        public static Play NewGame(RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
+        public static Play NewGame(string data = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
         {
-            var play = new Play(platform);
+            var play = new Play(platform, data);
             play.Do("click Begin", "click Next", "click Slot1", "click Next");
             return play;
         }
@@ -66,6 +66,16 @@ namespace Tests
         }
 
         public List<string> Screen => Host.Screen();
+
+        /// <summary>A click between two frames, with no time run after it.</summary>
+        public void Click(string name) => Host.Click(Host.Find(name));
+
+        /// <summary>Clicks Advance the given times, a second apart.</summary>
+        public void Advance(int times)
+        {
+            for (int i = 0; i < times; i++)
+                Do("click Advance");
+        }
 
         /// <summary>Runs frame by frame until the line is on the screen, for at most the seconds given.</summary>
         public bool Sees(string line, float seconds = 3)

@@ -59,8 +59,7 @@ namespace LongStory.Utils
         }
 
         /// <summary>
-        /// Differs from ReplaceHersHisTheirs only for the they set, giving "their" (used before a
-        /// noun) instead of "theirs". The he and she sets give the same words as there.
+        /// The possessive used before a noun: "his", "her", "their".
         /// </summary>
         public static string ReplaceSingularTheir(string in_gender, bool in_capitalize)
         {
@@ -71,7 +70,7 @@ namespace LongStory.Utils
                     newString = (in_capitalize ? "His" : "his");
                     break;
                 case "sheHerHers":
-                    newString = (in_capitalize ? "Hers" : "hers");
+                    newString = (in_capitalize ? "Her" : "her");
                     break;
                 case "theyThemTheirs":
                     newString = (in_capitalize ? "Their" : "their");
