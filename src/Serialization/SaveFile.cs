@@ -304,6 +304,11 @@ namespace LongStory.Serialization
         #region Save
         public static void Autosave()
         {
+            // With no episode in memory, as after its slot was erased, there is nothing to resume,
+            // and a file would make the erased slot look saved again.
+            if (_episodeSave == null)
+                return;
+
             var saveFile = SaveToXml();
             SaveToFile(saveFile, FileIO.PersistentDataPath + GetAutosaveFilenameForSlot(Settings.SaveSlot));
         }
