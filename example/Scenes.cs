@@ -359,6 +359,7 @@ namespace Example
         static Button EpisodeEntry(EpisodesMenu menu, GameObject list, int episode, string label)
         {
             var display = Node("Episode" + episode + " Entry", list).AddComponent<EpisodePurchaseDisplay>();
+            display.transform.localPosition = new Vector3(0, -100 * episode);
             display.episodeNumber = episode;
             display.episodeButton = Button("Episode" + episode, display.gameObject, label, () => menu.SelectEpisode(episode));
             display.episodeButton.gameObject.AddComponent<SelectEpisodeOnSelect>();

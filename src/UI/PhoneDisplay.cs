@@ -80,7 +80,8 @@ namespace LongStory.UI
                 // The speaker is captured now because SaveFile.Speaker may change before the
                 // delayed call runs.
                 string _messageSpeaker = SaveFile.Speaker;
-                LeanTween.delayedCall(messageDisplaySpeed, () =>
+                // The phone's delayed calls are tied to it, so none runs once the scene is gone.
+                LeanTween.delayedCall(gameObject, messageDisplaySpeed, () =>
                 {
                     if (firstMessageReceivedThisSession)
                     {
@@ -90,7 +91,7 @@ namespace LongStory.UI
 
                     AddTextMessage(in_text, _messageSpeaker);
                     // A second delay keeps the message on screen before the story moves on.
-                    LeanTween.delayedCall(messageDisplaySpeed, _game.AdvanceStory);
+                    LeanTween.delayedCall(gameObject, messageDisplaySpeed, _game.AdvanceStory);
                 });
             }
         }
@@ -103,7 +104,7 @@ namespace LongStory.UI
             // The slide and the delayed insert both use messageDisplaySpeed; the fudge factor lets
             // the tween finish before the reset.
             LeanTween.moveY(_holderTransform, _holderOrigin.y + textMessageHeight, messageDisplaySpeed);
-            LeanTween.delayedCall(messageDisplaySpeed + ApplicationManager.instance.timing.timingFudgeFactor, () =>
+            LeanTween.delayedCall(gameObject, messageDisplaySpeed + ApplicationManager.instance.timing.timingFudgeFactor, () =>
             {
                 //Reset to Origin
                  _holderTransform.anchoredPosition = _holderOrigin;
@@ -136,7 +137,7 @@ namespace LongStory.UI
 
             ClearOutMessagesNoLongerVisible();
             LeanTween.moveY(_holderTransform, _holderOrigin.y + imageMessageHeight, messageDisplaySpeed);
-            LeanTween.delayedCall(messageDisplaySpeed + ApplicationManager.instance.timing.timingFudgeFactor, () =>
+            LeanTween.delayedCall(gameObject, messageDisplaySpeed + ApplicationManager.instance.timing.timingFudgeFactor, () =>
             {
                 //Reset to Origin
                  _holderTransform.anchoredPosition = _holderOrigin;
@@ -186,7 +187,7 @@ namespace LongStory.UI
                     typer.Clear();
                     // A short wait before advancing keeps fast repeated taps from skipping story
                     // beats.
-                    LeanTween.delayedCall(ApplicationManager.instance.timing.secondsBetweenTapsClicks, () =>
+                    LeanTween.delayedCall(gameObject, ApplicationManager.instance.timing.secondsBetweenTapsClicks, () =>
                     {
                         _game.PhoneHasPendingText = false;
                         _game.AdvanceStory();
