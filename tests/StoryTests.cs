@@ -153,6 +153,22 @@ namespace Tests
         }
 
         [Fact]
+        public void BackgroundCharactersKeepTheirSavedEntryWhenMovedOrBroughtBackFromAFadeOut()
+        {
+            using var play = Play.NewGame();
+            Assert.Equal(new List<string> { "riley|700|300" }, SaveFile.BackgroundCharacters);
+            SharedUI.AddCharacterToBackground("riley", 600, string.Empty);
+            Assert.Equal(new List<string> { "riley|600|300" }, SaveFile.BackgroundCharacters);
+
+            SharedUI.RemoveAllCharatcersFromBackground(Object.FindObjectOfType<GameController>());
+            Assert.Empty(SaveFile.BackgroundCharacters);
+            SharedUI.AddCharacterToBackground("riley", 500, string.Empty);
+            play.Do("wait 1");
+            Assert.Contains("<riley_bgCharacter: standing>", play.Screen);
+            Assert.Equal(new List<string> { "riley|500|300" }, SaveFile.BackgroundCharacters);
+        }
+
+        [Fact]
         public void XmlValuesComeFromTheAttributeThenTheChildsInnerXmlElseEmpty()
         {
             using var play = new Play();

@@ -351,6 +351,13 @@ namespace LongStory.Utils
                 RectTransform characterRect = existingCharacter.GetComponent<RectTransform>();
                 Vector2 newPosition = NormalizeFlashCharacterPositionForUnity(in_newX, yPosition, characterRect);
 
+                // Its saved entry takes the new X, and comes back if a fade-out had dropped it.
+                if ( in_saveNewCharacter )
+                {
+                    SaveFile.BackgroundCharacters.RemoveAll(entry => entry.Split('|')[0] == in_name);
+                    SaveFile.BackgroundCharacters.Add(in_name + "|" + in_newX + "|" + yPosition);
+                }
+
                 LeanTween.move(characterRect, newPosition, ApplicationManager.instance.timing.secondsToTransitionBackgroundCharacters).setEase(LeanTweenType.easeOutQuad);
             }
          
