@@ -407,6 +407,7 @@ namespace Example
             scroller.finalScrollPosition = 0;
             scroller.framesPerSecond = 1 / UnityHost.Host.FRAME_STEP;
             scroller.scrollTime = 5;
+            Button("Website", canvas, "Website", () => menu.OpenURL("https://example.com/longstory"));
             menu.firstSelected = Button("Back", canvas, "Back", menu.GoToMainMenu);
         }
     }

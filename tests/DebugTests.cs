@@ -31,7 +31,8 @@ namespace Tests
             Assert.Contains("[Debug Var Field(Clone): lunch_spot]", play.Screen);
             Assert.Contains("Debug Status: lunch_spot = park (was undefined)", play.Screen);
 
-            play.Do("click DisableSaving");
+            play.Do("click DebugSkip", "click DisableSaving");
+            Assert.True(Settings.SkipConversations);
             Assert.Contains("Debug Status: Saving disabled", play.Screen);
             File.Delete(play.File("0_autosave.xml"));
             play.Do("click DebugToggle", "click Options");
@@ -64,8 +65,10 @@ namespace Tests
             string unused = Report("unused_or_broken_translation_strings.txt");
             Assert.Contains("\tback\n", unused);
             Assert.DoesNotContain("\tok\n", unused);
+            int Entries(string file) => File.ReadAllText(file).Split("<string ").Length - 1;
+            string shipped = Path.Combine(Application.dataPath, "Resources", "translations", "zh_translation.xml");
+            Assert.Equal(Entries(shipped) - 1, Entries(play.File("zh_translation.xml")));
             string optimized = Report("zh_translation.xml");
-            Assert.Equal(109, optimized.Split("<string ").Length - 1);
             Assert.Contains("<string id=\"back\">返回</string>", optimized);
 
             string export = Directory.GetDirectories(Path.Combine(Play.Home, "Desktop"), "Story-Scripts-Exported-*").Last();

@@ -39,8 +39,10 @@ namespace Tests
         [Fact]
         public void MusicFadesAndCrossfadesSoundEffectsPlayAndMuteSilencesAll()
         {
-            using var play = Play.NewGame();
+            using var play = new Play();
             play.Do("wait 1");
+            Assert.Contains("~ Music: theme at volume 1.0", play.Screen);
+            play.Do("click Begin", "click Next", "click Slot1", "click Next", "wait 1");
             AudioManager audio = AudioManager.instance;
             Assert.Equal(("calm", 1f), (audio.music.clip.name, audio.music.volume));
             Assert.Equal(0f, audio.audioSourceForMusicCrossfading.volume);

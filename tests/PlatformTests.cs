@@ -20,10 +20,13 @@ namespace Tests
         [Fact]
         public void GamepadActionsDriveTheStoryTheChoicesTheSlotsAndThePopups()
         {
-            using var play = Play.NewGame(platform: RuntimePlatform.Switch);
-            for (int i = 0; i < 6; i++)
+            using var play = new Play(RuntimePlatform.Switch);
+            play.Do("click Begin", "click Next", "select Slot1", "press Submit");
+            Assert.Equal("Game", Host.SceneName);
+            for (int i = 0; i < 7; i++)
                 play.Do("press AdvanceStory");
             Assert.Equal("Choice1", Selected);
+            Assert.Contains("[Advance] (disabled)", play.Screen);
             play.Do("press Submit", "wait 1", "press AdvanceStory");
             Assert.Equal("park", SaveFile.Filename);
             Assert.Equal(new[] { 5f, 0f, 5f, 0f }, InputManager.ActiveDevice.vibrations);
