@@ -19,8 +19,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
-        public InputButton button = InputButton.Left;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 

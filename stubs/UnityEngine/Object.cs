@@ -225,10 +225,6 @@ namespace UnityEngine
 
         public Transform root => _parent == null ? this : _parent.root;
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public Vector3 position
         {
             get => _parent == null ? localPosition : _parent.position + localPosition;

@@ -107,7 +107,7 @@ namespace UnityEngine
         public int height { get; internal set; }
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture2D : Texture
     {
@@ -143,14 +143,9 @@ namespace UnityEngine
 
         public void Stop() => _startedAt = -1;
 
-        public void PlayOneShot(AudioClip clip)
-        {
+        /// <summary>A one-shot plays over the source's clip, so it only shows in the log.</summary>
+        public void PlayOneShot(AudioClip clip) =>
             Debug.Log("[host] " + name + " plays " + (clip == null ? "nothing" : clip.name) + (AudioListener.pause ? " (audio paused)" : string.Empty));
-            lastOneShot = clip;
-        }
-
-        /// <summary>Host side: the last clip played as a one-shot.</summary>
-        public AudioClip lastOneShot { get; private set; }
     }
 
     public class Canvas : Behaviour { }
