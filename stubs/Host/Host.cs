@@ -22,7 +22,6 @@ namespace UnityHost
 
         public static int Errors => Engine.errors;
         public static int Exceptions => Engine.exceptions;
-        public static IReadOnlyList<string> Log => UnityEngine.Debug.lines;
         public static bool HasQuit => Engine.quit;
         public static string SceneName => Engine.activeScene.name;
 
@@ -39,7 +38,6 @@ namespace UnityHost
             DeadMosquito.AndroidGoodies.AGPermissions.answer = DeadMosquito.AndroidGoodies.AGPermissions.HostAnswer.GrantWhenAsked;
             EventSystem.current = null;
             AudioListener.pause = false;
-            UnityEngine.Debug.lines.Clear();
             UnityEngine.Debug.writer = log ?? Console.Error;
             Application.dataPath = dataPath;
             Application.persistentDataPath = persistentDataPath;

@@ -10,13 +10,8 @@ namespace UnityEngine
     public static class Debug
     {
         internal static TextWriter writer = Console.Error;
-        internal static readonly List<string> lines = new List<string>();
 
-        static void Write(string line)
-        {
-            lines.Add(line);
-            writer.WriteLine(line);
-        }
+        static void Write(string line) => writer.WriteLine(line);
 
         public static void Log(object message) => Write(message?.ToString());
 
