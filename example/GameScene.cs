@@ -140,8 +140,5 @@ namespace Example
             }
             return display;
         }
-
-        static void Trigger(Button button, string action) =>
-            button.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = action;
     }
 }

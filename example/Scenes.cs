@@ -257,9 +257,8 @@ namespace Example
                 var highlight = button.gameObject.AddComponent<ShowImageIfSelected>();
                 highlight.Highlight = Add<Image>(button.name + " Highlight", button.gameObject);
                 highlight.Highlight.enabled = false;
-                if (button.name == "Continue")
-                    button.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = "AdvanceStory";
             }
+            Trigger(menu.continueButton, "AdvanceStory");
             menu.firstSelected = menu.continueButton;
         }
 
@@ -318,8 +317,8 @@ namespace Example
             GameObject list = Node("Episode List", canvas), specials = Node("Special List", canvas, false);
             Button episodesTab = Button("EpisodesTab", tabs.gameObject, "Episodes", () => tabs.SelectTab(0));
             Button specialsTab = Button("SpecialsTab", tabs.gameObject, "Specials", () => tabs.SelectTab(1));
-            episodesTab.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = "OpenEpisodesTab";
-            specialsTab.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = "OpenSpecialsTab";
+            Trigger(episodesTab, "OpenEpisodesTab");
+            Trigger(specialsTab, "OpenSpecialsTab");
             tabs.tabButtons = new[] { episodesTab, specialsTab };
             tabs.tabMenus = new[] { list, specials };
 

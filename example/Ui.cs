@@ -49,6 +49,10 @@ namespace Example
             return button;
         }
 
+        /// <summary>The gamepad action presses the button.</summary>
+        public static void Trigger(Button button, string action) =>
+            button.gameObject.AddComponent<LongStoryGamepadButtonTrigger>().ActionName = action;
+
         public static Toggle Toggle(string name, GameObject parent, string label, ToggleGroup group = null, UnityAction onTurnedOn = null)
         {
             var toggle = Add<Toggle>(name, parent);

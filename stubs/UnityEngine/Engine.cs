@@ -194,13 +194,19 @@ namespace UnityEngine
                 Deactivate(go);
         }
 
+        /// <summary>Wakes the object's behaviours in order, while it stays active.</summary>
+        static void WakeComponents(GameObject go)
+        {
+            foreach (Component component in go.components.ToArray())
+                if (component is Behaviour behaviour && !behaviour.destroyed && go.activeInHierarchy)
+                    Wake(behaviour);
+        }
+
         static void Activate(GameObject go)
         {
             if (!go.activeInHierarchy)
                 return;
-            foreach (Component component in go.components.ToArray())
-                if (component is Behaviour behaviour && !behaviour.destroyed && go.activeInHierarchy)
-                    Wake(behaviour);
+            WakeComponents(go);
             foreach (Transform child in go.transform.children.ToArray())
                 Activate(child.owner);
         }
@@ -229,10 +235,8 @@ namespace UnityEngine
         static void WakeScene(List<GameObject> made)
         {
             foreach (GameObject go in made)
-                if (!go.destroyed && !go.isAsset && go.activeInHierarchy)
-                    foreach (Component component in go.components.ToArray())
-                        if (component is Behaviour behaviour && !behaviour.destroyed && go.activeInHierarchy)
-                            Wake(behaviour);
+                if (!go.destroyed && !go.isAsset)
+                    WakeComponents(go);
         }
 
         #endregion

@@ -1,5 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI): texts, images, selectables, buttons, toggles, input
 // fields, dropdowns and scroll views, with the state and events the scripts use.
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -102,27 +104,20 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value)
                     return;
-                if (!value && group != null && !group.allowSwitchOff && !AnyOtherOn())
+                if (!value && group != null && !group.allowSwitchOff && OthersOn().Count == 0)
                     return;
                 m_IsOn = value;
                 if (value && group != null)
-                    foreach (Component other in Engine.components.ToArray())
-                        if (other is Toggle toggle && toggle != this && toggle.group == group && toggle.m_IsOn)
-                        {
-                            toggle.m_IsOn = false;
-                            toggle.onValueChanged.Invoke(false);
-                        }
+                    foreach (Toggle other in OthersOn())
+                    {
+                        other.m_IsOn = false;
+                        other.onValueChanged.Invoke(false);
+                    }
                 onValueChanged.Invoke(value);
             }
         }
 
-        bool AnyOtherOn()
-        {
-            foreach (Component component in Engine.components)
-                if (component is Toggle toggle && toggle != this && toggle.group == group && toggle.m_IsOn)
-                    return true;
-            return false;
-        }
+        List<Toggle> OthersOn() => Engine.components.OfType<Toggle>().Where(t => t != this && t.group == group && t.m_IsOn).ToList();
 
         public virtual void OnPointerClick(PointerEventData eventData) => Flip();
 
