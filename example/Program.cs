@@ -45,10 +45,9 @@ namespace Example
                 return 2;
             }
 
-            string first = Setup(data, platform);
+            string first = Setup(data, platform, null, demo);
             AGPermissions.answer = answer;
             ChartboostSDK.Chartboost.networkReachable = ads;
-            Scenes.demoMinutes = demo;
             Console.WriteLine("Commands: " + HostConsole.COMMANDS);
             new HostConsole().Run(first, Console.In, Console.Out);
             return 0;
@@ -67,13 +66,16 @@ namespace Example
         }
 
         /// <summary>Resets the host for a run with that data folder and platform, registers the scenes
-        /// and prefabs, and returns the first scene: Launch, or on Android the permission scene.</summary>
-        public static string Setup(string dataFolder, RuntimePlatform platform = RuntimePlatform.WindowsPlayer, TextWriter log = null)
+        /// and prefabs, and returns the first scene: Launch, or on Android the permission scene. A demo
+        /// build's minutes go into the Timing asset.</summary>
+        public static string Setup(string dataFolder, RuntimePlatform platform = RuntimePlatform.WindowsPlayer, TextWriter log = null, int? demoMinutes = null)
         {
             Host.Reset(ProjectFolder(), Path.GetFullPath(dataFolder), platform, log);
             Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.Create);
-            Scenes.demoMinutes = null;
             Configuration.Make();
+            Scenes.demo = demoMinutes.HasValue;
+            if (demoMinutes.HasValue)
+                Configuration.timing.minutesPerDemoPlay = demoMinutes.Value;
             Prefabs.Add();
             UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoUnlocked"] = ("LongStory Episode 2", "$2.99");
             UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterThreeUnlocked"] = ("LongStory Episode 3", "$2.99");

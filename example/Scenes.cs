@@ -61,18 +61,18 @@ namespace Example
             window.resolutionFor4By3 = new Vector2(1024, 768);
 
             DontDestroyOnLoad(Node("Screenshot Key").AddComponent<ScreenshotKey>());
-            if (demoMinutes.HasValue)
+            if (demo)
                 Node("Demo").AddComponent<DemoStart>();
             Node("First Run").AddComponent<FirstRunHandler>();
         }
 
-        /// <summary>Host side: minutes of the demo, started when the game launches; none when null.</summary>
-        public static int? demoMinutes;
+        /// <summary>Host side: a demo build, whose timer starts when the game launches.</summary>
+        public static bool demo;
 
-        /// <summary>Host side: a demo build starts its timer once the application manager is up.</summary>
+        /// <summary>Host side: a demo build starts its timer, for the configured minutes, once the application manager is up.</summary>
         class DemoStart : MonoBehaviour
         {
-            void Start() => DemoTimer.StartDemoTimer(demoMinutes.Value);
+            void Start() => DemoTimer.StartDemoTimer(ApplicationManager.instance.timing.minutesPerDemoPlay);
         }
 
         /// <summary>Host side: F12 takes a screenshot through the public call, in every scene.</summary>

@@ -1,6 +1,9 @@
+using System;
 using System.IO;
+using System.Reflection;
 using DeadMosquito.AndroidGoodies;
 using InControl;
+using LongStory.App;
 using LongStory.Constants;
 using LongStory.Demo;
 using LongStory.Serialization;
@@ -73,9 +76,11 @@ namespace Tests
         [Fact]
         public void DemoTimerEndsTheDemoWhenItsTimeIsUpAndErasesTheSlots()
         {
-            using var play = Play.NewGame();
-            DemoTimer.StartDemoTimer(1);
+            using var play = Play.NewGame(demo: 1);
             play.Do("wait 10");
+            var stopsAt = (DateTime)typeof(DemoTimer).GetField("_timerStopsAt", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.Equal(1, ApplicationManager.instance.timing.minutesPerDemoPlay);
+            Assert.InRange(stopsAt - DateTime.Now, TimeSpan.FromSeconds(30), TimeSpan.FromMinutes(1));
             Assert.DoesNotContain("Message: The demo is over. Thank you for playing!", play.Screen);
 
             DemoTimer.StartDemoTimer(0);

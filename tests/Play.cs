@@ -28,21 +28,21 @@ namespace Tests
         readonly bool _ownsData;
         readonly HostConsole _console = new HostConsole();
 
-        public Play(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string data = null, Action before = null)
+        public Play(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, string data = null, Action before = null, int? demo = null)
         {
             _ownsData = data == null;
             Data = data ?? NewFolder();
             Environment.SetEnvironmentVariable("HOME", Home);
             FreshStatics();
-            string first = Example.Program.Setup(Data, platform, TextWriter.Null);
+            string first = Example.Program.Setup(Data, platform, TextWriter.Null, demo);
             before?.Invoke();
             _console.Start(first);
         }
 
         /// <summary>A new game with the default character in the first slot, one second into episode 1.</summary>
-        public static Play NewGame(string data = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
+        public static Play NewGame(string data = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer, int? demo = null)
         {
-            var play = new Play(platform, data);
+            var play = new Play(platform, data, demo: demo);
             play.Do("click Begin", "click Next", "click Slot1", "click Next");
             return play;
         }

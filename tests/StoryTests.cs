@@ -127,6 +127,9 @@ namespace Tests
                 Assert.Contains("Speaker Name: The Quiet One", again.Screen);
                 Assert.Contains("Other Line: ...Hi.", again.Screen);
                 Assert.Contains("~ Music Crossfade: calm at volume 1.0", again.Screen);
+                again.Advance(4);
+                again.Do("click Choice2", "click Choice2", "quit");
+                Assert.Contains("<currentMusic>calm</currentMusic>", File.ReadAllText(again.File("0_autosave.xml")));
             }
             Directory.Delete(data, true);
         }
@@ -139,6 +142,7 @@ namespace Tests
             play.Do("click Choice1", "click Choice1", "wait 2", "click Bookmark");
             Assert.Equal(("start", "1"), (SaveFile.Filename, SaveFile.PositionInFile));
             Assert.Contains("Other Line: ...Hi.", play.Screen);
+            Assert.True(play.Sees("~ Music Crossfade: calm at volume 1.0"));
 
             play.Do("click Options", "click MainMenu", "click TestScripts", "click Advance", "click Choice3", "click Choice3", "wait 2");
             Assert.Equal(("dx_main", "0"), (SaveFile.Filename, SaveFile.PositionInFile));

@@ -94,8 +94,7 @@ namespace LongStory.Audio
             {
                 in_name = in_name.ToLower();
 
-                // Recorded even for sound effects and for the same track, so it runs before any
-                // branching.
+                // Recorded even for the same track, so it runs before any branching.
                 UpdateCurrentMusicInGameMode(in_name);
 
                 if (Sound.IsSoundFileSFX(in_name))
@@ -152,7 +151,8 @@ namespace LongStory.Audio
 
         private void UpdateCurrentMusicInGameMode(string in_name)
         {
-            if (SceneManager.GetActiveScene().name == "Game")
+            // A sound effect is not music: it leaves the current music as it was.
+            if (SceneManager.GetActiveScene().name == "Game" && !Sound.IsSoundFileSFX(in_name))
             {
                 SaveFile.CurrentMusic = in_name;
             }

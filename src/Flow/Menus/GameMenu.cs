@@ -56,6 +56,7 @@ namespace LongStory.Flow.Menus
 
             if(SaveFile.LoadAndEraseBookmark())
             {
+                AudioManager.instance.PlayLastGameAudio();
                 game.allowClickToAdvance = true;
                 GoToGame();
             }
