@@ -8,7 +8,7 @@ namespace Example
 {
     /// <summary>
     /// The start: does Unity's part for the scripts in src/. It registers the scenes of
-    /// LongStory.Constants.Scenes and the prefabs, makes the configuration assets, and runs the
+    /// Constants.Scenes and the prefabs, makes the configuration assets, and runs the
     /// console from the first scene.
     /// </summary>
     public static class Program
@@ -18,7 +18,7 @@ namespace Example
 
         public static int Main(string[] args)
         {
-            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LongStory");
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NorthwindHigh");
             var platform = RuntimePlatform.WindowsPlayer;
             var answer = AGPermissions.HostAnswer.GrantWhenAsked;
             bool ads = true;
@@ -77,10 +77,10 @@ namespace Example
             if (demoMinutes.HasValue)
                 Configuration.timing.minutesPerDemoPlay = demoMinutes.Value;
             Prefabs.Add();
-            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoUnlocked"] = ("LongStory Episode 2", "$2.99");
-            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterThreeUnlocked"] = ("LongStory Episode 3", "$2.99");
-            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoDiscountedUnlocked"] = ("LongStory Episode 2 at half price", "$1.49");
-            UnityEngine.Purchasing.UnityPurchasing.catalogue["bundleUnlocked"] = ("LongStory All Episodes", "$4.99");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoUnlocked"] = ("Northwind High Episode 2", "$2.99");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterThreeUnlocked"] = ("Northwind High Episode 3", "$2.99");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["chapterTwoDiscountedUnlocked"] = ("Northwind High Episode 2 at half price", "$1.49");
+            UnityEngine.Purchasing.UnityPurchasing.catalogue["bundleUnlocked"] = ("Northwind High All Episodes", "$4.99");
             Host.AddScene(LongStory.Constants.Scenes.LAUNCH, Scenes.Launch);
             Host.AddScene(Scenes.ANDROID_PERMISSIONS, Scenes.AndroidPermissions);
             Host.AddScene(LongStory.Constants.Scenes.INTRO_DIALOGUE, Scenes.IntroDialogue);

@@ -223,7 +223,7 @@ namespace Example
             var banner = Image("Banner", canvas, "interface/main_title_banner");
             banner.gameObject.AddComponent<ComponentImageLocalizer>().imageComponentToTranslate = banner;
             var title = Node("Title", canvas).AddComponent<GameObjectAlternateOnNonEnglish>();
-            title.defaultGameObject = Text("Title English", title.gameObject, "LONG STORY").gameObject;
+            title.defaultGameObject = Text("Title English", title.gameObject, "NORTHWIND HIGH").gameObject;
             title.alternateGameObject = Image("Title Localized", title.gameObject, "translations/images/zh_longstory_logo").gameObject;
             Text("Tagline", canvas, "A story in three episodes.").gameObject.AddComponent<HideOnNonEnglish>();
 
@@ -406,7 +406,7 @@ namespace Example
             scroller.finalScrollPosition = 0;
             scroller.framesPerSecond = 1 / UnityHost.Host.FRAME_STEP;
             scroller.scrollTime = 5;
-            Button("Website", canvas, "Website", () => menu.OpenURL("https://example.com/longstory"));
+            Button("Website", canvas, "Website", () => menu.OpenURL("https://example.com/northwind-high"));
             menu.firstSelected = Button("Back", canvas, "Back", menu.GoToMainMenu);
         }
     }

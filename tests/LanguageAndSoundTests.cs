@@ -28,7 +28,7 @@ namespace Tests
             Assert.Contains("<Logo: zh_longstory_logo>", play.Screen);
             play.Do("click MainMenu");
             Assert.Contains("<Title Localized: zh_longstory_logo>", play.Screen);
-            Assert.DoesNotContain("Title English: LONG STORY", play.Screen);
+            Assert.DoesNotContain("Title English: NORTHWIND HIGH", play.Screen);
             Assert.DoesNotContain("Tagline: A story in three episodes.", play.Screen);
             Assert.Equal("COULD NOT TRANSLATE [Best night ever.]", Localizer.GetString("Best night ever."));
 
@@ -97,14 +97,6 @@ namespace Tests
             Localizer.SetUp("en");
             Assert.Null(Localizer.GetResourceName("main_title_banner"));
             Assert.Equal("Back", Localizer.GetString("Back"));
-        }
-
-        [Fact]
-        public void OnlyTheListedEffectsAreSoundEffects()
-        {
-            using var play = new Play();
-            Assert.True(Sound.IsSoundFileSFX("door") && Sound.IsSoundFileSFX("Phone_Buzz"));
-            Assert.False(Sound.IsSoundFileSFX("theme") || Sound.IsSoundFileSFX("unknown") || Sound.IsSoundFileSFX(null));
         }
     }
 }

@@ -96,7 +96,7 @@ namespace Tests
             using var play = Play.NewGame();
             Assert.Equal((1280, 720), (UnityEngine.Screen.width, UnityEngine.Screen.height));
             play.Do("key F12");
-            Assert.True(File.Exists(Path.Combine(Play.Home, "Desktop", "LongStoryScreenShot_1.png")));
+            Assert.True(File.Exists(Path.Combine(Play.Home, "Desktop", "NorthwindHighScreenShot_1.png")));
 
             play.Do("click Options", "click MainMenu", "click Gallery");
             Assert.Contains("Credits: scrolled to 0.80", play.Screen);

@@ -49,7 +49,7 @@ namespace Tests
 
         public static string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "longstory-tests", Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(Path.GetTempPath(), "northwind-high-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }

@@ -47,6 +47,6 @@ namespace DeadMosquito.AndroidGoodies
 
     public static class AGDeviceInfo
     {
-        public static string GetApplicationPackage() => "com.example." + Application.productName.ToLowerInvariant();
+        public static string GetApplicationPackage() => "com.example." + Application.productName.Replace(" ", string.Empty).ToLowerInvariant();
     }
 }

@@ -42,7 +42,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = string.Empty;
         public static string dataPath { get; internal set; } = string.Empty;
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.WindowsPlayer;
-        public static string productName { get; internal set; } = "LongStory";
+        public static string productName { get; internal set; } = "Northwind High";
 
         /// <summary>The run ends at the end of the frame, after OnApplicationQuit.</summary>
         public static void Quit() => Engine.quitRequested = true;
