@@ -77,17 +77,12 @@ namespace UnityEngine.Purchasing
         public Product purchasedProduct { get; internal set; }
     }
 
+    /// <summary>A product's id in each store; this store sells by the product's own id, so they are not kept.</summary>
     public class IDs : IEnumerable
     {
-        readonly Dictionary<string, string> _ids = new Dictionary<string, string>();
+        public void Add(string id, params string[] stores) { }
 
-        public void Add(string id, params string[] stores)
-        {
-            foreach (string store in stores)
-                _ids[store] = id;
-        }
-
-        public IEnumerator GetEnumerator() => _ids.GetEnumerator();
+        public IEnumerator GetEnumerator() => Array.Empty<string>().GetEnumerator();
     }
 
     public static class AppleAppStore { public const string Name = "AppleAppStore"; }

@@ -50,8 +50,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _listeners.Remove(call);
-        public void RemoveAllListeners() => _listeners.Clear();
 
         public void Invoke(T0 arg0)
         {
