@@ -6,6 +6,7 @@ using LongStory.IAP;
 using LongStory.Serialization;
 using LongStory.Utils;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityHost;
 using Xunit;
 
@@ -117,9 +118,9 @@ namespace Tests
         [Fact]
         public void PurchasesReachTheStoreAndAreAnsweredUnpaid()
         {
-            using var play = Play.NewGame();
+            using var play = Play.NewGame(before: () => UnityPurchasing.catalogue["chapterTwoUnlocked"] = ("Episode 2", "$3.49"));
             play.Do("click Options", "click MainMenu", "click Episodes", "click Episode2");
-            Assert.Equal("$2.99", Episodes.GetPriceForEpisode(2));
+            Assert.Equal("$3.49", Episodes.GetPriceForEpisode(2));
             Assert.Contains("chapterFourUnlocked", IAPManager.instance.unavailableItems);
             Assert.DoesNotContain("[BuyEpisode: Buy]", play.Screen);
 

@@ -40,9 +40,9 @@ namespace Tests
         }
 
         /// <summary>A new game with the default character in the first slot, one second into episode 1.</summary>
-        public static Play NewGame(string data = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer, int? demo = null)
+        public static Play NewGame(string data = null, RuntimePlatform platform = RuntimePlatform.WindowsPlayer, Action before = null, int? demo = null)
         {
-            var play = new Play(platform, data, demo: demo);
+            var play = new Play(platform, data, before, demo);
             play.Do("click Begin", "click Next", "click Slot1", "click Next");
             return play;
         }
@@ -103,7 +103,9 @@ namespace Tests
         /// <summary>The static state that the game sets up once a process and that a test before may have changed.</summary>
         static void FreshStatics()
         {
-            Set(typeof(Settings), "_skipConversations", false);
+            foreach (FieldInfo field in typeof(Settings).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!field.IsLiteral)
+                    field.SetValue(null, null);
             Set(typeof(Settings), "_language", "en");
             Set(typeof(DebugSettings), "_disableSaving", false);
             Set(typeof(DebugSettings), "_loadStoryFileFromStartPosition", false);

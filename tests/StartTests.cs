@@ -11,7 +11,7 @@ namespace Tests
         [Fact]
         public void FirstRunGoesToTheIntroAndLaterRunsToTheMainMenuWithTheSlotLoaded()
         {
-            string data = Play.NewFolder();
+            string data = Path.Combine(Play.Home, "first-run");
             using (var first = new Play(data: data))
             {
                 Assert.Equal("IntroDialogue", Host.SceneName);

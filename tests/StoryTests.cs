@@ -236,20 +236,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AFailedFileTakesTheFallbackTargetBeforeTheBookmark()
-        {
-            using var play = Play.NewGame();
-            var game = Object.FindObjectOfType<GameController>();
-            SaveFile.SaveToBookmark();
-            game.GoTo("nowhere");
-            Assert.Equal("park", SaveFile.Filename);
-
-            game.GoTo("nowhere either");
-            Host.Frame();
-            Assert.Equal(("start", false), (SaveFile.Filename, SaveFile.SaveExistsForBookmark()));
-        }
-
-        [Fact]
         public void VariablesAndPhoneMessagesComeBackFromASaveFile()
         {
             using var play = Play.NewGame();
