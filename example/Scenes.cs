@@ -233,9 +233,9 @@ namespace Example
             Button("Episodes", canvas, "Episodes", menu.GoToEpisodes);
             menu.saveSlotsButton = Button("SaveSlots", canvas, "Save Slots", menu.GoToSaveSlots);
             Button("Options", canvas, "Options", menu.GoToOptions);
+            Button("Gallery", canvas, "Gallery", menu.GoToGallery);
             var platformItems = Node("Platform Items", canvas).AddComponent<ActivateQuitButtonForSteam>();
             platformItems.standardMenuItems = Node("Standard Items", platformItems.gameObject);
-            Button("Gallery", platformItems.standardMenuItems, "Gallery", menu.GoToGallery);
             platformItems.steamMenuItems = Node("Desktop Items", platformItems.gameObject);
             menu.quitButton = Button("Quit", platformItems.steamMenuItems, "Quit", menu.QuitApplication);
 

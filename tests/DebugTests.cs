@@ -77,7 +77,7 @@ namespace Tests
 
             play.Do("type EpisodePicker episode2", "click ExtractStrings", "click PairedLines");
             Assert.Contains("Parties aren't my thing", Report("episode2_strings.txt"));
-            Assert.Contains("\"Nice to meet you both.\",\"很高兴认识你们俩。\"", Report("episode1_exports.txt"));
+            Assert.Contains("\"Nice to meet you both.\",\"很高兴认识你们俩。\"", Report("episode1_paired_exports.txt"));
         }
 
         [Fact]

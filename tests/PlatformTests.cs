@@ -30,7 +30,12 @@ namespace Tests
                 play.Do("press AdvanceStory");
             Assert.Equal("Choice1", Selected);
             Assert.Contains("[Advance] (disabled)", play.Screen);
-            play.Do("press Submit", "wait 1", "press AdvanceStory");
+            Host.Press("Submit");
+            Host.Select(Host.Find("Choice1"));
+            Host.Press("Submit");
+            play.Do("wait 2");
+            Assert.Contains("Other Line: Nice spot! I'll text Riley to come over.", play.Screen);
+            play.Do("press AdvanceStory");
             Assert.Equal("park", SaveFile.Filename);
             Assert.Equal(new[] { 5f, 0f, 5f, 0f }, InputManager.ActiveDevice.vibrations);
 
@@ -98,7 +103,9 @@ namespace Tests
             play.Do("key F12");
             Assert.True(File.Exists(Path.Combine(Play.Home, "Desktop", "NorthwindHighScreenShot_1.png")));
 
-            play.Do("click Options", "click MainMenu", "click Gallery");
+            play.Do("click Options", "click MainMenu");
+            Assert.Contains("[Quit: Quit]", play.Screen);
+            play.Do("click Gallery");
             Assert.Contains("Credits: scrolled to 0.80", play.Screen);
             play.Do("wait 5");
             Assert.Contains("Credits: scrolled to -0.00", play.Screen);

@@ -36,7 +36,9 @@ namespace Tests
             Assert.Equal("yes", SaveFile.variables["met_jordan"]);
             Assert.Equal("1", SaveFile.PositionInFile);
             Assert.Contains("Speaker Name: The Quiet One", play.Screen);
-            play.Advance(4);
+            play.Advance(1);
+            Assert.Contains("Speaker Name: Sam", play.Screen);
+            play.Advance(3);
             play.Do("click Choice2", "click Choice2", "wait 2");
             Assert.Equal("cafeteria", SaveFile.variables["lunch_spot"]);
             Assert.DoesNotContain("<riley_bgCharacter: standing>", play.Screen);
@@ -90,6 +92,12 @@ namespace Tests
                 again.Do("click Continue");
                 Assert.Contains("Received Text: On my way. Save me a seat?", again.Screen);
                 Assert.Contains("Sent Text: Sure thing!", again.Screen);
+                var single = new XmlDocument();
+                single.LoadXml("<userchoice>10</userchoice>");
+                UserChoiceInterpreter.InterpretTag(single.DocumentElement);
+                Host.Run(1);
+                Assert.Contains("[ ] PhoneChoice1: Bring snacks!", again.Screen);
+                Assert.DoesNotContain("[ ] PhoneChoice2: Hurry up!", again.Screen);
                 again.Do("click PhoneChoice1", "click PhoneChoice1");
                 Assert.Contains("Sent Text: Bring snacks!", again.Screen);
                 Assert.True(again.Sees("<Sent Photo: outfit_femme>"));
@@ -170,6 +178,11 @@ namespace Tests
             play.Do("wait 1");
             Assert.Contains("<riley_bgCharacter: standing>", play.Screen);
             Assert.Equal(new List<string> { "riley|500|300" }, SaveFile.BackgroundCharacters);
+
+            SharedUI.RemoveCharatcerFromBackground("riley", "fade out");
+            SharedUI.AddCharacterToBackground("riley", 400, string.Empty);
+            play.Do("wait 1");
+            Assert.Contains("<riley_bgCharacter: standing>", play.Screen);
         }
 
         [Fact]
@@ -220,7 +233,7 @@ namespace Tests
             const string BRANCHES = "<iftrue><next>2</next></iftrue><ifelse><set><key>took</key><value>else</value></set><next>1</next></ifelse>";
 
             SaveFile.variables["mood"] = "Happy";
-            IfInterpreter.InterpretTag(If("equals", "happy", BRANCHES));
+            IfInterpreter.InterpretTag(If("equals", "Happy", BRANCHES));
             Assert.Equal("2", SaveFile.PositionInFile);
 
             IfInterpreter.InterpretTag(If("equals", "sad", BRANCHES));

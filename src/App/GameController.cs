@@ -104,7 +104,7 @@ namespace LongStory.App
 			// Both choice displays, the main one and the phone's, get the same first-selected
 			// object for controller or keyboard focus.
 			userChoice.SetAndSelectFirstSelected(firstSelected.gameObject);
-			phoneDisplay.GetComponentInChildren<UserChoiceDisplay>()
+			phoneDisplay.GetComponentInChildren<UserChoiceDisplay>(true)
 				.SetAndSelectFirstSelected(firstSelected.gameObject);
 		}
 
@@ -771,8 +771,12 @@ namespace LongStory.App
 			if(in_extraSpaceNeeded)
 			{
 				// Record where the box sits before raising it to activeDisplayExtraY, so a later
-				// segment without extra space can tween it back.
-				_activeDisplayOrigin = ActiveDisplay.gameObject.transform.localPosition;
+				// segment without extra space can tween it back. A box raised already keeps the
+				// origin recorded before.
+				if(ActiveDisplay.gameObject.transform.localPosition.y != activeDisplayExtraY)
+				{
+					_activeDisplayOrigin = ActiveDisplay.gameObject.transform.localPosition;
+				}
 
 				speakerNameBackground.rectTransform.anchoredPosition =
 					SharedUI.LABEL_POSITION_PLAYER_EXTRA_SPACE;

@@ -86,8 +86,8 @@ namespace LongStory.Interpreter {
 			XmlElement root = _xml.DocumentElement;
 			
 			//	iterate through all "children" of the root (should all have a "node" tag)
-			foreach(XmlElement scriptNode in root) {
-				// Every child of the root must carry an "id" attribute; one without it makes
+			foreach(XmlElement scriptNode in root.SelectNodes("*")) {
+				// Every element under the root must carry an "id" attribute; one without it makes
 				// GetNamedItem return null and this line throw.
 				string nodeId = scriptNode.Attributes.GetNamedItem("id").Value;	//	get the value of the "id" attribute
 				
@@ -108,7 +108,7 @@ namespace LongStory.Interpreter {
 			XmlElement root = _xml.DocumentElement;
 			
 			//	iterate through all "children" of the root (should all have a "node" tag)
-			foreach(XmlElement scriptNode in root) {
+			foreach(XmlElement scriptNode in root.SelectNodes("*")) {
 				if (in_id == scriptNode.Attributes.GetNamedItem("id").Value) {	//	we found the element with a matching value
 					return true;
 				}
@@ -145,7 +145,7 @@ namespace LongStory.Interpreter {
 			XmlElement root = _xml.DocumentElement;
 			
 			//	iterate through all "children" of the root (should all have a "node" tag)
-			foreach(XmlElement scriptNode in root) {
+			foreach(XmlElement scriptNode in root.SelectNodes("*")) {
 				if (in_id == scriptNode.Attributes.GetNamedItem("id").Value) {	//	we found the element with a matching value
 					retVal = scriptNode;	//	return the actual XML node for further processing
 				}

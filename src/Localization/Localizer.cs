@@ -78,8 +78,8 @@ namespace LongStory.Localization {
 					if (TRANSLATIONS.ContainsKey(translationID)) {
 						retVal = TRANSLATIONS[translationID];
 						// Undo XML escaping that InnerXml left in the stored text, e.g. "&amp;"
-						// back to "&".
-						retVal = retVal.Replace("&amp;", "&").Replace("&gt;", ">").Replace("&lt;", "<").Replace("&quot;", "\"");	//	formatting
+						// back to "&", which goes last so that it is not decoded twice.
+						retVal = retVal.Replace("&gt;", ">").Replace("&lt;", "<").Replace("&quot;", "\"").Replace("&amp;", "&");	//	formatting
 					} else {	//	no translation available
 						// Round-tripping through ASCII replaces non-ASCII characters with "?", so
 						// a mismatch reveals input that cannot be plain English.

@@ -187,6 +187,9 @@ namespace LongStory.Testing
                 GUI.Label(right, _cheats[k].description, gui);
                 i++;
             }
+
+            // Made anew on every GUI pass, so it goes at the end of the frame.
+            Destroy(texture);
         }
 
         public void AddCommand(string in_pattern, Action in_handler, string in_description)

@@ -100,8 +100,6 @@ namespace LongStory.Testing {
                 var contentsDoc = new XmlDocument();
                 contentsDoc.AppendChild(XmlUtils.CreateNode(contentsDoc, "strings"));
                 contentsDoc.DocumentElement.AppendChild(XmlUtils.CreateNode(contentsDoc, "dialogue", output));
-                // This writes to the same file name as ExportPairedLines, so running both
-                // overwrites one result with the other.
                 FileIO.SaveXml(contentsDoc, FileIO.PersistentDataPath + $"episode{ii}_exports.txt");
 
             }
@@ -137,7 +135,7 @@ namespace LongStory.Testing {
                 var contentsDoc = new XmlDocument();
                 contentsDoc.AppendChild(XmlUtils.CreateNode(contentsDoc, "strings"));
                 contentsDoc.DocumentElement.AppendChild(XmlUtils.CreateNode(contentsDoc, "dialogue", output));
-                FileIO.SaveXml(contentsDoc, FileIO.PersistentDataPath + $"episode{ii}_exports.txt");
+                FileIO.SaveXml(contentsDoc, FileIO.PersistentDataPath + $"episode{ii}_paired_exports.txt");
 
             }
         }

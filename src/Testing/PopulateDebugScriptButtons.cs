@@ -8,10 +8,9 @@ namespace LongStory.Testing {
         private const string BUTTON_PREFAB_NAME = "Debug Scripts Button";
 
         private void Start() {
-            // The list is split on '\n' only, so a trailing '\r' or empty last line yields its own
-            // button.
+            // Split on both line endings, leaving out empty lines.
             TextAsset list = Resources.Load<TextAsset>("EpisodeScriptFiles");
-            string[] scriptFiles = list.text.Split('\n');
+            string[] scriptFiles = list.text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
 
             Button prefab = Resources.Load<Button>(BUTTON_PREFAB_NAME);
             foreach (string file in scriptFiles) {

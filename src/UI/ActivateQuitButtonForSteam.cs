@@ -12,11 +12,11 @@ namespace LongStory.UI {
         public GameObject standardMenuItems;
         
         /// <summary>
-        /// Desktop items are always hidden here, whatever the build.
+        /// Desktop builds show the desktop items, all others the standard ones.
         /// </summary>
         private void Start() {
-            steamMenuItems.SetActive(false);
-            standardMenuItems.SetActive(true);
+            steamMenuItems.SetActive(RuntimePlatformHelper.IsDesktop());
+            standardMenuItems.SetActive(!RuntimePlatformHelper.IsDesktop());
         }
     }
 }

@@ -12,13 +12,12 @@ namespace LongStory.UI {
         public TextTyper typer;
         
         public virtual void DisplayDialogue(string in_text) {
-            // Decoding &amp; first means text like "&amp;lt;" ends up as "<", because the decoded
-            // "&lt;" is replaced by the later step.
+            // &amp; is decoded last, so text like "&amp;lt;" shows as "&lt;".
             typer.SetString(in_text
-                .Replace("&amp;", "&")
                 .Replace("&gt;", ">")
                 .Replace("&lt;", "<")
-                .Replace("&quot;", "\""));
+                .Replace("&quot;", "\"")
+                .Replace("&amp;", "&"));
         }
     }
 }

@@ -74,9 +74,11 @@ namespace LongStory.UI
 
 		public void JumpToEnd()
 		{
-			// Setting the flag makes the next update show the full string and stop the sound.
+			// Setting the flag makes the update show the full string and stop the sound. It is
+			// cleared after, as that update does nothing when no string is typing.
 			_jumpToEnd = true;
 			UpdateDisplayText();
+			_jumpToEnd = false;
 			_state = STATE_COMPLETE;
 		}
 

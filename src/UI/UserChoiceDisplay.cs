@@ -91,17 +91,16 @@ namespace LongStory.UI
 		void SetUpUI(string[] in_choiceText, string[] in_choiceEmoji)
 		{
 			float delay = 0;
+			// Skipping shows every choice instantly, then toggles the skip flag back once.
+			bool skipping = Settings.SkipConversations;
 			for (int i = 0; i < choiceToggles.Length; i++)
 			{
 				SetButtonText(choiceToggles[i], in_choiceText[i]);
 				SetButtonEmoji(choiceToggles[i], in_choiceEmoji[i]);
 
-				// Skipping shows the choice instantly and toggles the skip flag back, which
-				// happens for each choice in turn.
-				if(Settings.SkipConversations)
+				if(skipping)
 				{
 					choiceToggles[i].transform.localScale = Vector3.one;
-					Settings.ToggleSkipConversations();
 				}
 				else
 				{
@@ -116,6 +115,11 @@ namespace LongStory.UI
 				// staggered entrance.
 				delay += ApplicationManager.instance.timing.secondsToTransitionChoiceSelectionsOnConsole;
 			}
+
+			if(skipping)
+			{
+				Settings.ToggleSkipConversations();
+			}
 		}
 
 		/// <summary>
@@ -126,7 +130,11 @@ namespace LongStory.UI
 		{
 			string[] retval;
 			// reverses the order of the filled choices, leaving the empty ones at the end.
-			if (string.IsNullOrEmpty(in_choices[2]))
+			if (string.IsNullOrEmpty(in_choices[1]))
+			{
+				retval = new string[]{ in_choices[0], string.Empty, string.Empty, string.Empty, string.Empty };
+			}
+			else if (string.IsNullOrEmpty(in_choices[2]))
 			{
 				retval = new string[]{ in_choices[1],in_choices[0], string.Empty, string.Empty, string.Empty };
 			} 

@@ -82,8 +82,12 @@ namespace LongStory.UI
 		public void OnSubmit(BaseEventData in_eventData)
 		{
 			// Submit sets the current choice first so a gamepad confirms without a prior select.
-			userChoiceDisplay.currentChoice = choiceIndex;
-			ConfirmChoiceOnSecondClick();
+			// As for a click, only a shown choice that is not being confirmed already.
+			if(_interactable && !string.IsNullOrEmpty(userChoiceDisplay.choiceNodes[choiceIndex]))
+			{
+				userChoiceDisplay.currentChoice = choiceIndex;
+				ConfirmChoiceOnSecondClick();
+			}
 			GetComponent<Toggle>().isOn = false;
 		}
 

@@ -364,14 +364,13 @@ namespace LongStory.Utils
         }
 
         /// <summary>
-        /// Removes the saved entries and the on-screen image. Saved entries are matched with
-        /// Contains, so any entry whose text includes the name is removed.
+        /// Removes the saved entries of that name and the on-screen image.
         /// </summary>
         public static void RemoveCharatcerFromBackground(string in_name, string in_transition)
         {
             for (int i = 0; i < SaveFile.BackgroundCharacters.Count; i++)
             {
-                if (SaveFile.BackgroundCharacters[i].Contains(in_name))
+                if (SaveFile.BackgroundCharacters[i].Split('|')[0] == in_name)
                 {
                     SaveFile.BackgroundCharacters.RemoveAt(i);
                     i--; //We need to check this index again, since we deleted something.
@@ -388,8 +387,9 @@ namespace LongStory.Utils
                     _characterImage.color = Color.white;
                     LeanTween.alpha(_characterImage.rectTransform, 0f, ApplicationManager.instance.timing.secondsToTransitionBackgroundCharacters);
                     // Destroyed after the fade plus the fudge factor, so the object is not removed
-                    // while the tween is still running.
-                    LeanTween.delayedCall(ApplicationManager.instance.timing.secondsToTransitionBackgroundCharacters + ApplicationManager.instance.timing.timingFudgeFactor, () =>
+                    // while the tween is still running. The call is tied to the character, so adding
+                    // it again cancels the destroy.
+                    LeanTween.delayedCall(_rawImageOfCharacter, ApplicationManager.instance.timing.secondsToTransitionBackgroundCharacters + ApplicationManager.instance.timing.timingFudgeFactor, () =>
                     {
                         Destroy(_rawImageOfCharacter);
                     });

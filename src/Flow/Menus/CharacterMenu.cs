@@ -50,6 +50,7 @@ namespace LongStory.Flow.Menus
                         )
                         || in_charToValidate == '\n'
                         || in_charToValidate == '\r'
+                        || in_charToValidate == '\t'
                         || in_charToValidate == '\v'
                         || in_charToValidate == '\\'
                         || in_charToValidate == '/' //~ These two might need to be configurable at some point,

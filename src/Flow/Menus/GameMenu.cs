@@ -40,6 +40,12 @@ namespace LongStory.Flow.Menus
             DemoTimer.DemoTimeUp += EndDemo;
         }
 
+        void OnDestroy()
+        {
+            // The event is static, so a menu that is gone leaves it.
+            DemoTimer.DemoTimeUp -= EndDemo;
+        }
+
         /// <summary>
         /// Input stays blocked when the load fails; phone mode is cleared first so stale messages
         /// do not carry over.

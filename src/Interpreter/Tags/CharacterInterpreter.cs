@@ -8,9 +8,9 @@ namespace LongStory.Interpreter.Tags
     {
         public static void InterpretTag(XmlNode in_node)
         {
-            // The tag needs at least one child node; its text is the speaker, with the name
-            // attribute as the fallback when it is empty.
-            string speakerName = in_node.ChildNodes[0].InnerText;
+            // The first child's text is the speaker, with the name attribute as the fallback when
+            // the tag has no child or its text is empty.
+            string speakerName = in_node.FirstChild?.InnerText;
             if (string.IsNullOrEmpty(speakerName))
                 speakerName = XmlUtils.GetStringValue(in_node, "name");
 

@@ -40,7 +40,7 @@ namespace LongStory.Interpreter.Tags {
 			}
 
 			static string GetConditionValue(XmlNode in_node) {
-				return in_node.ChildNodes[0].ChildNodes[2].InnerText;
+				return in_node.ChildNodes[0].ChildNodes[2].InnerText.ToLower();
 			}
 
 			static string GetSavedValue(string in_valueName) {

@@ -8,7 +8,7 @@ namespace LongStory.Interpreter.Tags {
 			Debug.Log("[WaitInterpreter] " + in_node.InnerText + " seconds at " + Time.time);
 			GameController game = FindObjectOfType<GameController>();
 			float duration;
-			float.TryParse(in_node.InnerText, out duration);
+			float.TryParse(in_node.InnerText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out duration);
 			LeanTween.delayedCall(duration, game.AdvanceStory);
 		}
 	}
