@@ -172,14 +172,14 @@ namespace Tests
             SharedUI.AddCharacterToBackground("riley", 600, string.Empty);
             Assert.Equal(new List<string> { "riley|600|300" }, SaveFile.BackgroundCharacters);
 
-            SharedUI.RemoveAllCharatcersFromBackground(Object.FindObjectOfType<GameController>());
+            SharedUI.RemoveAllCharactersFromBackground(Object.FindObjectOfType<GameController>());
             Assert.Empty(SaveFile.BackgroundCharacters);
             SharedUI.AddCharacterToBackground("riley", 500, string.Empty);
             play.Do("wait 1");
             Assert.Contains("<riley_bgCharacter: standing>", play.Screen);
             Assert.Equal(new List<string> { "riley|500|300" }, SaveFile.BackgroundCharacters);
 
-            SharedUI.RemoveCharatcerFromBackground("riley", "fade out");
+            SharedUI.RemoveCharacterFromBackground("riley", "fade out");
             SharedUI.AddCharacterToBackground("riley", 400, string.Empty);
             play.Do("wait 1");
             Assert.Contains("<riley_bgCharacter: standing>", play.Screen);

@@ -133,17 +133,17 @@ namespace LongStory.Ads
         {
             Debug.Log("DidCompleteRewardedVideo: " + in_location);
 
-            PurchaseMenu m = FindObjectOfType<EpisodesMenu>();
+            PurchaseMenu menu = FindObjectOfType<EpisodesMenu>();
             // EpisodesMenu is preferred and EndEpisodeMenu is the fallback. If neither exists, the
             // completed ad unlocks nothing.
-            if ((object)m == null) {
-                m = FindObjectOfType<EndEpisodeMenu> ();
+            if (menu == null) {
+                menu = FindObjectOfType<EndEpisodeMenu> ();
             }
 
-            if(null != m)
+            if(null != menu)
             {
                 Debug.Log("Triggering discount purchase.");
-                m.BuyDiscountedEpisodeAfterCompletedAd();
+                menu.BuyDiscountedEpisodeAfterCompletedAd();
             }
         }
 

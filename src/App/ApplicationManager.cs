@@ -121,7 +121,7 @@ namespace LongStory.App
 
         private static void initFirstRunCheck()
         {
-            _isFirstRun = Settings.SettingsFileExists();
+            _isFirstRun = Settings.SettingsFileIsMissing();
         }
 
         #endregion

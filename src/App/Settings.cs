@@ -384,9 +384,9 @@ namespace LongStory.App
 		}
 
 		/// <summary>
-		/// Returns true when the file is absent, the opposite of what the name suggests.
+		/// Returns true when the file is absent.
 		/// </summary>
-		public static bool SettingsFileExists()
+		public static bool SettingsFileIsMissing()
 		{
 			string dataPath = FileIO.PersistentDataPath;
 			return !FileIO.Exists(dataPath + FILENAME);

@@ -118,7 +118,7 @@ namespace LongStory.UI
                 //Cache the message reference whether or not a Name component is present (but it will only display if there is)
                 PhoneMessage _phoneMessage = _loadedMessage.GetComponent<PhoneMessage>();
                 // This expects the prefab to carry a PhoneMessage with a senderImage.
-                _phoneMessage.senderImage.texture = LoadSpeakeImage(in_speaker);
+                _phoneMessage.senderImage.texture = LoadSpeakerImage(in_speaker);
                 _phoneMessage.messageContents = in_message;
                 _displayedMessages.Add(_phoneMessage);
 
@@ -227,7 +227,7 @@ namespace LongStory.UI
             Destroy(in_message.gameObject);
         }
 
-        private static Texture LoadSpeakeImage(string in_speaker)
+        private static Texture LoadSpeakerImage(string in_speaker)
         {
             // Player avatars are found by gender presentation, other speakers by their own name.
             return Resources.Load<Texture2D>("characters/" + ((in_speaker == "playerName") ? (SaveFile.GenderPresentation) : (in_speaker)) + "/texting");

@@ -110,10 +110,10 @@ namespace LongStory.UI
 			{
 				// calculate how many characters have been typed out of the current string
 				// starting from the time stamp it began to type out the string.
-				float elapsedSeconds = (Time.time - _beganTypingTime) * 1000.0f;
+				float elapsedMilliseconds = (Time.time - _beganTypingTime) * 1000.0f;
 				// calculate the index of the string that indicates how much of the
 				// string has actually been typed (roughly).
-				int typedSoFar = (int)Mathf.Floor(elapsedSeconds / MILLISECONDS_PER_CHARACTER);
+				int typedSoFar = (int)Mathf.Floor(elapsedMilliseconds / MILLISECONDS_PER_CHARACTER);
 
 				typedSoFar = StopTypingAtEndOrOnCommand(typedSoFar);
 				// typedSoFar is clamped to the string length first, so Substring never goes out of

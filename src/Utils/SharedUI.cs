@@ -366,7 +366,7 @@ namespace LongStory.Utils
         /// <summary>
         /// Removes the saved entries of that name and the on-screen image.
         /// </summary>
-        public static void RemoveCharatcerFromBackground(string in_name, string in_transition)
+        public static void RemoveCharacterFromBackground(string in_name, string in_transition)
         {
             for (int i = 0; i < SaveFile.BackgroundCharacters.Count; i++)
             {
@@ -405,7 +405,7 @@ namespace LongStory.Utils
             }
         }
 
-        public static void RemoveAllCharatcersFromBackground(GameController in_game)
+        public static void RemoveAllCharactersFromBackground(GameController in_game)
         {
             // Fades and destroys every child holder that has a RawImage, then clears the saved
             // list at once, before the fades finish.
@@ -528,7 +528,7 @@ namespace LongStory.Utils
         /// </summary>
         public static void CleanGameUI(GameController in_game)
         {
-            RemoveAllCharatcersFromBackground(in_game);
+            RemoveAllCharactersFromBackground(in_game);
             in_game.ClearOldDialogueDisplay();
             in_game.phoneDisplay.ClearAllMessages();
             HidePhone(in_game.phoneDisplay);

@@ -19,13 +19,13 @@ namespace LongStory.Interpreter.Tags
             {
                 // Names are lowercased, so casing in the script does not matter.
                 characterName = XmlUtils.GetStringValue(in_node, "removebg").ToLower();
-                SharedUI.RemoveCharatcerFromBackground(characterName, transition);
+                SharedUI.RemoveCharacterFromBackground(characterName, transition);
             }
             else
             {
                 characterName = characterName.ToLower();
                 // transition may be empty and is passed on as read.
-                int xPos = XmlUtils.GetIntValue((XmlElement)in_node, "x");
+                int xPos = XmlUtils.GetIntValue(in_node, "x");
                 SharedUI.AddCharacterToBackground(characterName, xPos, transition);
             }
 

@@ -30,7 +30,7 @@ namespace LongStory.Interpreter.Tags
                 FadeInNewBackground(newBackgroundTexture, gameController);
             }
             // Characters are cleared even when the background is unchanged.
-            SharedUI.RemoveAllCharatcersFromBackground(gameController);
+            SharedUI.RemoveAllCharactersFromBackground(gameController);
             // Advancing waits one crossfade time, the same length as the fade.
             LeanTween.delayedCall(gameController.gameObject,
                 ApplicationManager.instance.sound.audioCrossfadeTime, gameController.AdvanceStory);
