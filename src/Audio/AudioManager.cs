@@ -144,9 +144,6 @@ namespace LongStory.Audio
         private static void RemoveSoundSource(AudioSource in_source)
         {
             VOLUMES_BY_SOURCE.Remove(in_source);
-            // The second removal finds nothing; removing an absent key returns false without
-            // throwing.
-            VOLUMES_BY_SOURCE.Remove(in_source);
         }
 
         private void UpdateCurrentMusicInGameMode(string in_name)

@@ -28,8 +28,7 @@ namespace LongStory.UI
                 // texture without reloading.
                 if (_currentResource != _emojiPath)
                 {
-                    Texture _emojiImage = Resources.Load<Texture>(_emojiPath);
-                    emojiImage.texture = _emojiImage;
+                    emojiImage.texture = Resources.Load<Texture>(_emojiPath);
                     _currentResource = _emojiPath;
                 }
 

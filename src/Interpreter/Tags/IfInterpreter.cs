@@ -83,8 +83,7 @@ namespace LongStory.Interpreter.Tags {
 		}
 
 		static bool NextBranchIsInCurrentScript(XmlNode in_branch) {
-			int dummy;
-			return int.TryParse(in_branch.InnerText, out dummy);
+			return int.TryParse(in_branch.InnerText, out _);
 		}
 	}
 }

@@ -148,7 +148,7 @@ namespace LongStory.UI.Dialogues
                 // The clamp keeps the width from going past full. For example, at 4 of 8 seconds
                 // the width is 342 * 4 / 8 = 171.
                 _timer = Mathf.Clamp(_timer + Time.deltaTime, 0f, SAVE_FILL_TIME);
-                in_box.saveFillProgress.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, (float)SAVE_FILL_FULL_SIZE * _timer / SAVE_FILL_TIME);
+                in_box.saveFillProgress.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, SAVE_FILL_FULL_SIZE * _timer / SAVE_FILL_TIME);
                 yield return null;
             }
             in_box._complete = true;
