@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 
 using LongStory.App;
 using LongStory.Configuration;
+using LongStory.Constants;
 using LongStory.Flow.Menus;
 using LongStory.Localization;
 using LongStory.Serialization;
@@ -31,10 +32,10 @@ namespace LongStory.UI
 		public Button nextButton;
 
 		/// <summary>
-		/// int.MinValue marks that no slot has been selected yet, so the first selection has no
+		/// INVALID_VALUE marks that no slot has been selected yet, so the first selection has no
 		/// prior slot to refresh.
 		/// </summary>
-		private int _priorSelection = int.MinValue;
+		private int _priorSelection = InternalSignalling.INVALID_VALUE;
 
 		#endregion
 
@@ -59,7 +60,7 @@ namespace LongStory.UI
 		/// <param name="in_updateMetadata">If set to <c>true</c> in update metadata.</param>		
 		public void SelectUserSave(int in_slot, bool in_updateMetadata)
 		{
-			// The range check skips the initial int.MinValue and any stale index beyond the
+			// The range check skips the initial INVALID_VALUE and any stale index beyond the
 			// metadata array.
 			if(_priorSelection >= 0 && _priorSelection < slotsMetadata.Length)
 			{

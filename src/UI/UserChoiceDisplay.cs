@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 using LongStory.App;
 using LongStory.Configuration;
+using LongStory.Constants;
 using LongStory.Localization;
 using LongStory.Serialization;
 using LongStory.Utils;
@@ -40,8 +41,8 @@ namespace LongStory.UI
 		void Start()
 		{
 			userChoiceMenu.SetActive(false);
-			// int.MinValue means no choice is selected; the select handlers compare against it.
-			currentChoice = int.MinValue;
+			// INVALID_VALUE means no choice is selected; the select handlers compare against it.
+			currentChoice = InternalSignalling.INVALID_VALUE;
 		}
 		#endregion
 

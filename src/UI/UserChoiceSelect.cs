@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using LongStory.Audio;
 using LongStory.Utils;
 using LongStory.App;
+using LongStory.Constants;
 using LongStory.Flow.Menus;
 using LongStory.Serialization;
 using LongStory.Testing;
@@ -46,8 +47,8 @@ namespace LongStory.UI
 
 		void Start()
 		{
-			// int.MinValue is reserved to mean no choice selected.
-			if(choiceIndex == int.MinValue)
+			// INVALID_VALUE is reserved to mean no choice selected.
+			if(choiceIndex == InternalSignalling.INVALID_VALUE)
 			{
 				Debug.LogError("UserChoiceSelection cannot be assigned the index of " + choiceIndex);
 			}
@@ -121,7 +122,7 @@ namespace LongStory.UI
 			LeanTween.delayedCall(delay, () => {
 				HandlePhoneMode(_message);
 				ResetTextForNextTime();
-				userChoiceDisplay.currentChoice = int.MinValue;
+				userChoiceDisplay.currentChoice = InternalSignalling.INVALID_VALUE;
 				_game.AdvanceStory();
 				_interactable = true;
 			});

@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 using LongStory.Audio;
 using LongStory.Utils;
 using LongStory.App;
+using LongStory.Constants;
 using LongStory.Serialization;
 using LongStory.Testing;
 using LongStory.Localization;
@@ -49,7 +50,7 @@ namespace LongStory.UI
 		{
 			// select the appropriate message and allow the event to proceed
 			if(_interactable && !_game.PhoneHasPendingText && 
-				userChoiceDisplay.currentChoice!=int.MinValue && 
+				userChoiceDisplay.currentChoice!=InternalSignalling.INVALID_VALUE && 
 				!string.IsNullOrEmpty(userChoiceDisplay.choiceNodes[userChoiceDisplay.currentChoice])&&
 				!DebugSettings.debugToolActive)  {
 				// prevent the user from selecting multiple choices by accident
@@ -66,7 +67,7 @@ namespace LongStory.UI
 				LeanTween.delayedCall(delay, () => {
 					HandlePhoneMode(_message);
 					ResetTextForNextTime();
-					userChoiceDisplay.currentChoice = int.MinValue;
+					userChoiceDisplay.currentChoice = InternalSignalling.INVALID_VALUE;
 					_interactable = true;
 					_game.AdvanceStory();
 				});
